@@ -1,0 +1,7 @@
+public class HeroCardData : Cards.CardData
+{
+    public HeroCardData()
+    {
+
+    }
+}

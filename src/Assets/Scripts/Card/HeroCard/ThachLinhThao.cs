@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+public abstract class ThachLinhThao : HeroCard
+{
+    public override async Task PerformEffect()
+    {
+        UnityEngine.Debug.Log("s");
+    }
+}

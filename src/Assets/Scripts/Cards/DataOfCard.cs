@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Cards
+{
+    public class DataOfCard : MonoBehaviour
+    {
+        [SerializeField] private CardData cardData;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Cards;
+
+[System.Serializable]
+public class CardDataHolder
+{
+    public List<CardData> cardData;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ChangedHealthValue
+{
+    public int playersHealth;
+    public int opponentsHealth;
+}

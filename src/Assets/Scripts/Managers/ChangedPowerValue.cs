@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ChangedPowerValue
+{
+    public int changedPlayerPowerValue;
+    public int changedOpponentPowerValue;
+}

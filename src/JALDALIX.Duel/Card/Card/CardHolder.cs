@@ -1,0 +1,5 @@
+public enum CardHolderType {
+    Num,
+    Spell,
+    Graveyard
+}

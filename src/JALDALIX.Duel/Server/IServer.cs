@@ -1,0 +1,5 @@
+namespace JALDALIX.Duel {
+    public interface IServer {
+        void Receive(IMessage message);
+    }
+}

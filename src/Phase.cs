@@ -1,0 +1,8 @@
+public enum Phase {
+    Draw,
+    PreCombat,
+    NumberCard,
+    SpellCard,
+    Effect,
+    CombatCalculation
+}

@@ -1,0 +1,6 @@
+public interface IHuntedHandler
+{
+    int huntMarkCount { get; set; }
+
+    void GetHunted();
+}

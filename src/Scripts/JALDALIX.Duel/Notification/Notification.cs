@@ -1,0 +1,7 @@
+[System.Serializable]
+public struct Notification
+{
+    public string from;
+    public string description;
+    public bool isPlayer;
+}
