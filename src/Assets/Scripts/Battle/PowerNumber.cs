@@ -20,7 +20,7 @@ public class PowerNumber : MonoBehaviour
 
     private void ResetAttackPower(Phase phase)
     {
-        if (phase != Phase.Main) return;
+        if (phase != Phase.Draw) return;
         power = 0;
         powerText.text = "0";
     }

@@ -59,6 +59,11 @@ public abstract class HeroCard : Card, IHuntedHandler
         return;
     }
 
+    public override void AddDebuff(CardDebuff newDebuff)
+    {
+        cardData.cardDebuffList.Add(newDebuff);
+    }
+
     public void GetHunted()
     {
         huntMarkCount += 1;

@@ -14,7 +14,7 @@ public class TamViHo : HeroCard
     {
         if (!isTriggered) return;
 
-        if (phase != Phase.Main) return;
+        if (phase != Phase.Draw) return;
         
         int fireMult = 1;
         DuongThienDieu duongThienDieu = (DuongThienDieu) GameManager.Instance.playerCardManager.heroCards

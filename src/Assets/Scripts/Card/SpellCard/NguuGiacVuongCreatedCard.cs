@@ -16,7 +16,7 @@ public class NguuGiacVuongCreatedCard : SpellCard
 
     private async void ReduceRemainingRoundToLive(Phase phase)
     {
-        if (phase != Phase.Main) return;
+        if (phase != Phase.Draw) return;
         
         remainingRounds--;
 

@@ -15,7 +15,7 @@ public class NumberSection : MonoBehaviour
 
     private async void KillPlayedNumberCardsWhenStartingNewRound(Phase phase)
     {
-        if (phase != Phase.Initiative) return;
+        if (phase != Phase.Draw) return;
         Task[] task = new Task[numberCards.Count];
         for (int i = 0; i < numberCards.Count; i++)
         {

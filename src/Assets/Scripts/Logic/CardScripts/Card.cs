@@ -138,7 +138,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
             }
         }
 
-        if (this is SpellCard spell && spell.cardData.spellType == CardHolderType.Num)
+        if (this is SpellCard spell && spell.cardData.spellType == SpellType.Burst)
         {
             if (!PassCondition())
             {

@@ -38,7 +38,7 @@ public class PlayerHealth : MonoBehaviour
 
     private void HandleNewRound(Phase phase)
     {
-        if (phase != Phase.Default) return;
+        if (phase != Phase.Draw) return;
         isProtected = false;
         if (isBleeding)
         {

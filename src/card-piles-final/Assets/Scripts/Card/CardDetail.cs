@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static Cards;
+using Cards;
 
 public class CardDetail : MonoBehaviour
 {

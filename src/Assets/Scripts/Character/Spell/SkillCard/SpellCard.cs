@@ -5,7 +5,7 @@ using UnityEngine;
 
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static Cards;
+using Cards;
 
 public abstract class SpellCard : Card
 {
@@ -71,7 +71,7 @@ public abstract class SpellCard : Card
     }
     private void ReduceRemainingRound(Phase phase)
     {
-        if (phase == Phase.RoundPass)
+        if (phase == Phase.Draw)
         {
             if (!slot.cardVisual.inHand)
             {

@@ -17,10 +17,10 @@ public class NakamaServer : MonoBehaviour
     public string matchName;
     public PlayerList playerList;
 
-    private readonly string scheme = "https";
-    private readonly string host = "game-server.example";
-    private int port = 443;
-    private string key = "defaultkey";
+    [SerializeField] private string scheme = "https";
+    [SerializeField] private string host = "game-server.example";
+    [SerializeField] private int port = 443;
+    [SerializeField] private string key = "defaultkey";
     public static NakamaServer Instance { get; private set; }
 
     private IClient client;
@@ -114,7 +114,7 @@ public class NakamaServer : MonoBehaviour
         client = new Nakama.Client(scheme, host, port, key, UnityWebRequestAdapter.Instance);
         socket = client.NewSocket();
 
-        session = await client.AuthenticateDeviceAsync(SystemInfo.deviceUniqueIdentifier, "unity_windows");
+        session = await client.AuthenticateDeviceAsync(SystemInfo.deviceUniqueIdentifier);
 
         SetupSocketListeners();
 

@@ -1,0 +1,6 @@
+namespace JALDALIX.Duel
+{
+    public interface IMessage
+    {
+    }
+}

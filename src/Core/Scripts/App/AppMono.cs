@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Core
+{
+    public class AppMono : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine.SceneManagement;
+
+namespace Core
+{
+    public class SceneService
+    {
+        public void LoadScene(string sceneName)
+        {
+            SceneManager.LoadScene(sceneName);
+        }
+    }
+}
