@@ -135,6 +135,8 @@ namespace UnityEngine
     {
         public List<Keyframe> keys = new List<Keyframe>();
 
+        public AnimationCurve() { }
+
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToList(); }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>

@@ -211,6 +211,8 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
+            for (var t = newParent; t != null; t = t.parentTransform)
+                if (t == this) return; // Unity refuses a parent inside the object itself
             var world = position;
             parentTransform?.children.Remove(this);
             parentTransform = newParent;

@@ -170,15 +170,32 @@ namespace UnityPlayer
         {
             return UnityEngine.Object.FindObjectsOfType<TMP_Text>()
                 .Where(t => t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text) && t.color.a > 0 && Visible(t.transform))
-                .Select(t => $"[{t.name}] {t.text.Replace("\n", " / ")}")
+                .Select(t => $"[{Label(t.transform)}] {t.text.Replace("\n", " / ")}")
+                .Concat(UnityEngine.Object.FindObjectsOfType<Hand>().Select(h => $"[{h.name}] " + (h.isPlayer
+                    ? string.Join(", ", h.transform.Cast<Transform>().Where(c => c.childCount > 0).Select(c => c.GetChild(0).name))
+                    : $"{h.transform.Cast<Transform>().Count(c => c.childCount > 0)} cards")))
+                .Concat(UnityEngine.Object.FindObjectsOfType<CardHolder>().Where(h => h.transform.childCount > 0).Select(h =>
+                    $"[{h.name}] " + string.Join(", ", h.transform.Cast<Transform>().Select(c => c.GetChild(0).name))))
                 .DefaultIfEmpty("(nothing on screen)").ToArray();
         }
 
         private static bool Visible(Transform t)
         {
             for (; t != null; t = t.parent)
+            {
                 if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g != null && g.alpha <= 0) return false;
+                if (t.GetComponent<CardSprite>() != null && !t.GetComponent<Image>().enabled) return false; // face down
+            }
             return true;
+        }
+
+        /// <summary>A card's texts are named after the card they show.</summary>
+        private static string Label(Transform text)
+        {
+            for (var t = text; t != null; t = t.parent)
+                if (t.GetComponent<CardVisual>() is CardVisual visual && visual != null && visual.Slot() != null)
+                    return visual.Slot().name + "." + text.name;
+            return text.name;
         }
     }
 }

@@ -29,7 +29,7 @@ public class CardHolder : MonoBehaviour, IDropHandler, IPointerUpHandler, IPoint
     private async void KillWhenNewRound(Phase phase)
     {
         if (cardHolderType != CardHolderType.Num) return;
-        if (phase != Phase.SpellCard) return;
+        if (phase != Phase.Draw) return;
         
         foreach (var numberCard in cards)
         {

@@ -450,7 +450,7 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             CardData cardData = JsonUtility.FromJson<CardData>(json);
 
-            string cardName = cardData.name + "_Enemy";
+            string cardName = CardDataConverter.CardName(cardData).Replace("Player", "Enemy");
             Card selectedCardBefore = GameObject.Find(cardName).GetComponent<Card>();
             PlaySceneManager.Instance.chainManager.SpawnChainEffect(selectedCardBefore);
         });
