@@ -83,7 +83,7 @@ namespace JALDALIX.Tests
             var watch = Stopwatch.StartNew();
             while (!OnMain(condition))
             {
-                if (watch.Elapsed.TotalSeconds > seconds) throw new TimeoutException("waited in vain for: " + what);
+                if (watch.Elapsed.TotalSeconds > seconds) throw new TimeoutException("waited in vain for: " + what + "; last log lines: " + string.Join(" | ", Log.Reverse().Take(8).Reverse()));
                 Thread.Sleep(20);
             }
         }

@@ -16,7 +16,7 @@ public class PhaTuTran : SpellCard, ITarget
 
    public async Task ChooseTarget(Card card)
    {
-      target[0] = card;
+      target = new List<Card> { card };
       PlaySceneManager.Instance.chainManager.SpawnChainEffect(this);
       await NakamaServer.Instance.ServerRPC_SpawnChainEffect(GetCardData());
    }

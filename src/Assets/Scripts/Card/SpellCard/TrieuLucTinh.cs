@@ -29,7 +29,7 @@ public class TrieuLucTinh : SpellCard, ITarget
 
     public override bool PassCondition()
     {
-        List<HeroCard> list = new List<HeroCard>();
+        List<HeroCard> list = GameManager.Instance.playerCardManager.heroCards;
         bool hasInCombatHeroCard = list.Find(t => !t.slot.GetCombatState());
         return hasInCombatHeroCard;
         

@@ -100,7 +100,7 @@ public class ChauPhongMa : HeroCard
         
         for (int i = 0; i < cardBurnCount; i++)
         {
-            Card card = CardHolderManager.Instance.opponentHand.transform.GetChild(i).GetChild(0)
+            Card card = CardHolderManager.Instance.opponentHand.transform.GetChild(0).GetChild(0)
                 .GetComponent<Card>();
             await card.Die();
             await NakamaServer.Instance.ServerRPC_CardDie(card.cardData);
