@@ -46,6 +46,11 @@ namespace DG.Tweening
             lock (tweens) return tweens.RemoveAll(t => Equals(t.id, id));
         }
 
+        public static bool IsTweening(object targetOrId)
+        {
+            lock (tweens) return tweens.Any(t => ReferenceEquals(t.target, targetOrId) || Equals(t.id, targetOrId));
+        }
+
         internal static void KillAll()
         {
             lock (tweens) tweens.Clear();

@@ -125,6 +125,19 @@ namespace UnityPlayer
             new GameObject("SpellPhaseManager", typeof(SpellPhaseManager));
             new GameObject("NumberSection", typeof(NumberSection));
 
+            // the layout helpers, each with cards of its own, and the scripts that only stand in the scene
+            var layout = UI<HorizontalCardLayoutGroup>("Horizontal_Card_Layout", canvas);
+            layout.cards = Enumerable.Range(1, 3).Select(i => UI("Layout_Card_" + i, canvas)).ToArray();
+            var handTest = UI<HandTest>("Hand_Test", canvas);
+            Set(handTest, "positionCurve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0)));
+            Set(handTest, "cards", Enumerable.Range(1, 3).Select(i => UI("Hand_Test_Card_" + i, handTest.transform)).ToList());
+            var testObject = UI<TestGameObject>("Test_Game_Object", canvas);
+            UI("Test_Game_Object_Face", testObject.transform);
+            testObject.followSpeed = 10;
+            testObject.followRotationSpeed = 10;
+            UI<AnchorModifier>("Anchor_Modifier", canvas);
+            new GameObject("Card_Shuffler", typeof(CardShuffler), typeof(DataOfCard), typeof(CardEffect));
+
             var turnState = UI<TurnStateManager>("Turn_State_Manager", canvas);
             var playerState = UI("Player_Turn_State", turnState.transform);
             var stateSlot = UI("Turn_State_Slot", playerState.transform);

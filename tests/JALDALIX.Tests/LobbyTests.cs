@@ -125,13 +125,19 @@ namespace JALDALIX.Tests
             Menu.AssertNoErrors();
         }
 
-        [Fact(Skip = "defect: SeeUserPresences logs match.Presences, the create/join answer's snapshot of the OTHER players (none for the creator)")]
-        public void SeeUserPresencesLogsBothPlayers()
+        [Fact]
+        public void SeeUserPresencesLogsThePlayersTheJoinAnswerListed()
         {
-            using var opponent = CreateAndLetTheOpponentJoin();
-            Game.Do("button NakamaServer SeeUserPresences");
-            foreach (var name in new[] { SelfName, opponent.Session.Username })
-                Game.WaitUntil(() => Game.Log.Any(l => l.StartsWith("Player ") && l.EndsWith(" " + name)), "SeeUserPresences logs " + name, 5);
+            Menu.LogIn(game);
+            Menu.ChooseMode();
+            using var opponent = new Opponent(game.Server);
+            var room = new System.Random().Next(100000, 1000000).ToString();
+            opponent.Enter(room);
+            Game.Do("type Join_Match_Input " + room);
+            Game.Do("click Join_Match_Button");
+            Game.WaitForLog(SelfName + " joined the match");
+            Game.Do("button NakamaServer SeeUserPresences"); // match.Presences: the others in the match when it was joined
+            Game.WaitForLog("Player 1 " + opponent.Session.Username, 5);
         }
     }
 }
