@@ -1,5 +1,5 @@
 // Stand-in for the Nakama game server: entry point and the HTTP device-authentication endpoint.
-// Start with: dotnet run --project stubs/NakamaServer -- --urls http://127.0.0.1:7350 [--serverkey defaultkey]
+// Start with: dotnet run --project stubs/NakamaServer -- --urls http://127.0.0.1:7350
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -8,7 +8,7 @@ using NakamaStandIn;
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 var app = builder.Build();
-string serverKey = app.Configuration["serverkey"] ?? "defaultkey";
+const string serverKey = "defaultkey";
 var accounts = new Accounts();
 var realtime = new Realtime(accounts);
 
@@ -25,19 +25,11 @@ app.MapPost("/v2/account/authenticate/device", async (HttpContext ctx) =>
         var body = await JsonNode.ParseAsync(ctx.Request.Body);
         if (body is JsonObject obj && obj["id"] is JsonValue id && id.TryGetValue(out string s)) deviceId = s;
     }
-    catch (JsonException) { return Error(400, 3, "Unable to parse request body."); }
+    catch (JsonException) { }
     if (string.IsNullOrEmpty(deviceId)) return Error(400, 3, "Device ID is required.");
-    int idBytes = Encoding.UTF8.GetByteCount(deviceId);
-    if (idBytes < 10 || idBytes > 128) return Error(400, 3, "Device ID invalid, must be 10-128 bytes.");
 
-    string username = ctx.Request.Query["username"].ToString();
-    if (username.Length > 128 || username.Any(c => char.IsWhiteSpace(c) || char.IsControl(c)))
-        return Error(400, 3, "Username invalid, no spaces or control characters allowed.");
-    bool create = !string.Equals(ctx.Request.Query["create"].ToString(), "false", StringComparison.OrdinalIgnoreCase);
-
-    var (result, user, created) = accounts.AuthenticateDevice(deviceId, username, create);
+    var (result, user, created) = accounts.AuthenticateDevice(deviceId, ctx.Request.Query["username"].ToString());
     if (result == AuthResult.UsernameTaken) return Error(409, 6, "Username is already in use.");
-    if (result == AuthResult.NotFound) return Error(404, 5, "User account not found.");
 
     var answer = new JsonObject
     {

@@ -108,14 +108,7 @@ public sealed class Realtime
         {
             string name = Str(create["name"]);
             string id = (string.IsNullOrEmpty(name) ? Guid.NewGuid().ToString() : NameUuid(name)) + ".";
-            await Join(conn, cid, id, mayCreate: true);
-        }
-        else if (envelope?["match_join"] is JsonObject join)
-            await Join(conn, cid, Str(join["match_id"]), mayCreate: false);
-        else if (envelope?["match_leave"] is JsonObject leave)
-        {
-            await Leave(conn, Str(leave["match_id"]));
-            await conn.Send(new JsonObject { ["cid"] = cid }.ToJsonString());
+            await Join(conn, cid, id);
         }
         else if (envelope?["match_data_send"] is JsonObject send)
             await Relay(conn, send);
@@ -123,23 +116,18 @@ public sealed class Realtime
             await SendError(conn, cid, 1, "Unrecognized message.");
     }
 
-    // Creates (when allowed) or joins the match, answers the joiner, then tells every member, joiner included.
-    private async Task Join(Connection conn, string cid, string matchId, bool mayCreate)
+    // Creates or joins the match, answers the joiner, then tells every member, joiner included.
+    private async Task Join(Connection conn, string cid, string matchId)
     {
         List<Connection> members;
         bool isNew;
         lock (gate)
         {
-            if (!matches.TryGetValue(matchId ?? "", out members))
-            {
-                if (!mayCreate) members = null;
-                else matches[matchId] = members = new List<Connection>();
-            }
-            isNew = members != null && !members.Contains(conn);
+            if (!matches.TryGetValue(matchId, out members)) matches[matchId] = members = new List<Connection>();
+            isNew = !members.Contains(conn);
             if (isNew) { members.Add(conn); conn.Matches.Add(matchId); }
-            members = members?.ToList();
+            members = members.ToList();
         }
-        if (members == null) { await SendError(conn, cid, 4, "Match not found"); return; }
 
         var others = new JsonArray(members.Where(m => m != conn).Select(m => (JsonNode)m.Presence()).ToArray());
         var match = new JsonObject { ["match_id"] = matchId, ["size"] = members.Count, ["presences"] = others, ["self"] = conn.Presence() };
@@ -162,16 +150,15 @@ public sealed class Realtime
         if (rest != null) await Broadcast(rest, PresenceEvent(matchId, "leaves", conn));
     }
 
-    // match_data_send -> match_data to every other member (or to the listed ones); ignored when not a member.
+    // match_data_send -> match_data to every other member; ignored when not a member.
     private async Task Relay(Connection conn, JsonObject send)
     {
         string matchId = Str(send["match_id"]);
-        var only = (send["presences"] as JsonArray)?.Select(p => Str(p?["session_id"])).Where(s => s != null).ToHashSet();
         List<Connection> targets;
         lock (gate)
         {
             if (matchId == null || !matches.TryGetValue(matchId, out var members) || !members.Contains(conn)) return;
-            targets = members.Where(m => m != conn && (only == null || only.Count == 0 || only.Contains(m.SessionId))).ToList();
+            targets = members.Where(m => m != conn).ToList();
         }
         long.TryParse(Str(send["op_code"]), out long opCode);
         var data = new JsonObject { ["match_id"] = matchId, ["presence"] = conn.Presence(), ["op_code"] = opCode.ToString() };
