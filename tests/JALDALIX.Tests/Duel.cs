@@ -138,6 +138,46 @@ namespace JALDALIX.Tests
             Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.PreCombat, "the next round", 15);
         }
 
+        /// <summary>The opponent hands back the turn an effect passed to it.</summary>
+        public void TurnBack()
+        {
+            Opponent.WaitFor(12);
+            Opponent.Send(12, "{\"isMyTurn\":true}");
+            Game.WaitUntil(() => TurnManager.Instance.IsMyTurn(), "the turn back");
+        }
+
+        /// <summary>The first message with this op code that contains PART (others of that op code before it are dropped).</summary>
+        public string Received(long op, string part)
+        {
+            while (true)
+            {
+                var data = Opponent.WaitFor(op, 15);
+                if (data.Contains(part)) return data;
+            }
+        }
+
+        /// <summary>Clicks a hero or a set spell and waits for its skill popup.</summary>
+        public static void Skill(string card)
+        {
+            Game.Do("click " + card);
+            Game.WaitUntil(() => SkillPopupCanvas.Instance.selectedCard != null && SkillPopupCanvas.Instance.selectedCard.name == card, card + "'s popup");
+        }
+
+        /// <summary>The opponent's deck starts with CARDS until the result is disposed (the deck is shared by every duel).</summary>
+        public static IDisposable OpponentStacks(params string[] cards)
+        {
+            var before = (string[])OpponentDeck.Clone();
+            cards.Concat(before.Except(cards)).ToArray().CopyTo(OpponentDeck, 0);
+            return new Undo(() => before.CopyTo(OpponentDeck, 0));
+        }
+
+        private sealed class Undo : IDisposable
+        {
+            private readonly Action undo;
+            public Undo(Action undo) => this.undo = undo;
+            public void Dispose() => undo();
+        }
+
         public void Dispose() => Opponent?.Dispose();
     }
 }

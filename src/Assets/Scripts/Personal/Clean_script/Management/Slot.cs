@@ -481,7 +481,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     {
         float pos = transform.parent.GetSiblingIndex();
 
-        if (transform.parent.parent.CompareTag("Slot"))
+        if (transform.parent.CompareTag("Slot"))
         {
             float max = transform.parent.parent.childCount - 1;
 
