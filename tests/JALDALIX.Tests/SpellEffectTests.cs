@@ -94,6 +94,24 @@ namespace JALDALIX.Tests
         }
 
         [Fact]
+        public void PhaTuTranChainedOnATargetRunsToItsEndWhenTheChainResolves()
+        {
+            using var duel = SetForNextRound(new[] { "PhaTuTran" }, "Number_Human_3", "PhaTuTran", "Number_Human_5");
+            duel.ChooseHeroes("CuuDaTuong", "TruongXuanLoc");
+            Duel.Play("NumberCard_Player_Human_5");
+            duel.BothPass();
+            Duel.Skill("SpellCard_Player_PhaTuTran");
+            Game.Do("click Chain_Button");
+            Game.Do("click HeroCard_Enemy_TienLinhMoc");
+            Assert.Contains("PhaTuTran", duel.Opponent.WaitFor(19));
+            duel.BothPass();
+            Game.WaitForLog("PhaTuTran perform effect", 15);
+            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
+            duel.Opponent.WaitFor(20, 15);
+            Menu.AssertNoErrors();
+        }
+
+        [Fact]
         public void PhanCongIsRefusedWhileAttackingAndAddsFiveWhenDefending()
         {
             using var duel = new Duel(game, Mine, Theirs, "Number_Human_3", "PhanCong");

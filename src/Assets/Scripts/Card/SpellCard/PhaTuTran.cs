@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class PhaTuTran : SpellCard, ITarget
 {
-   public List<Card> target { get; set; }
+   public List<Card> target { get; set; } = new List<Card>(1);
    public override bool PassCondition()
    {
       return true;
