@@ -78,9 +78,8 @@ namespace UnityPlayer
             game.cardDataListFirst = Deck().Select(Asset).ToList();
 
             var combat = new GameObject("CombatManager", typeof(CombatManager)).GetComponent<CombatManager>();
-            combat.playerPower = UI<PowerNumber>("Player_Power", canvas);
-            combat.opponentPower = UI<PowerNumber>("Opponent_Power", canvas);
-            foreach (var power in new[] { combat.playerPower, combat.opponentPower }) power.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+            combat.playerPower = UI("Player_Power", canvas, typeof(TMPro.TextMeshProUGUI), typeof(PowerNumber)).GetComponent<PowerNumber>();
+            combat.opponentPower = UI("Opponent_Power", canvas, typeof(TMPro.TextMeshProUGUI), typeof(PowerNumber)).GetComponent<PowerNumber>();
 
             var health = new GameObject("HealthManager", typeof(HealthManager)).GetComponent<HealthManager>();
             health.playerHealth = HealthObject("Player_Health", canvas);
