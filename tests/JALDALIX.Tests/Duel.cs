@@ -138,6 +138,9 @@ namespace JALDALIX.Tests
             Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.PreCombat, "the next round", 15);
         }
 
+        /// <summary>Where a card stands: the name of the object holding its root (a hand, a holder, a graveyard).</summary>
+        public static string Place(string card) => Game.OnMain(() => GameObject.Find(card)?.transform.parent.parent.name);
+
         /// <summary>The opponent hands back the turn an effect passed to it.</summary>
         public void TurnBack()
         {

@@ -15,15 +15,6 @@ namespace JALDALIX.Tests
 
         public RoundTests(Game game) => this.game = game;
 
-        private static string ParentOfCard(string card) => Game.OnMain(() => GameObject.Find(card)?.transform.parent.parent.name);
-
-        private static void GiveTurnBack(Duel duel)
-        {
-            duel.Opponent.WaitFor(12);
-            duel.Opponent.Send(12, "{\"isMyTurn\":true}");
-            Game.WaitUntil(() => TurnManager.Instance.IsMyTurn(), "the turn back");
-        }
-
         [Fact]
         public void BurstSpellsActAtOnceQuickSpellsWaitARoundAndDebuffedCardsAreRefused()
         {
@@ -31,16 +22,16 @@ namespace JALDALIX.Tests
             duel.ToNumberPhase();
             Duel.Play("NumberCard_Player_Human_3");
             Duel.Play("SpellCard_Player_GuongPhanChieu"); // a spell in the NumberCard phase: back to hand
-            Assert.Equal("Hand (Player)", ParentOfCard("SpellCard_Player_GuongPhanChieu"));
+            Assert.Equal("Hand (Player)", Duel.Place("SpellCard_Player_GuongPhanChieu"));
             duel.BothPass();
 
             Duel.Play("SpellCard_Player_GuongPhanChieu"); // burst: acts when dropped, then the graveyard
-            Game.WaitUntil(() => GameObject.Find("SpellCard_Player_GuongPhanChieu").transform.parent.parent.name == "Graveyard (Player)", "the graveyard", 10);
+            Game.WaitUntil(() => Duel.Place("SpellCard_Player_GuongPhanChieu") == "Graveyard (Player)", "the graveyard", 10);
             Assert.Contains("GuongPhanChieu", duel.Opponent.WaitFor(24));
-            GiveTurnBack(duel);
+            duel.TurnBack();
 
             Duel.Play("SpellCard_Player_SongLoiKiem"); // quick: set, not used
-            Game.WaitUntil(() => GameObject.Find("SpellCard_Player_SongLoiKiem").transform.parent.parent.name == "Spell_Card_Holder (Player)", "the spell set");
+            Game.WaitUntil(() => Duel.Place("SpellCard_Player_SongLoiKiem") == "Spell_Card_Holder (Player)", "the spell set");
             Game.Do("click SpellCard_Player_SongLoiKiem");
             Assert.Equal("You must wait for 1 round to use this card", Duel.Notice);
 
@@ -48,7 +39,7 @@ namespace JALDALIX.Tests
             Game.WaitUntil(() => GameObject.Find("SpellCard_Player_TangMocThuong").GetComponent<Card>().cardData.cardDebuffList.Count == 1, "the debuff");
             Duel.Play("SpellCard_Player_TangMocThuong");
             Assert.Equal("This card got Disables from using Spell Cards for 2 rounds", Duel.Notice);
-            Assert.Equal("Hand (Player)", ParentOfCard("SpellCard_Player_TangMocThuong"));
+            Assert.Equal("Hand (Player)", Duel.Place("SpellCard_Player_TangMocThuong"));
         }
 
         [Fact]
@@ -147,7 +138,7 @@ namespace JALDALIX.Tests
             duel.Opponent.Send(27, "{\"cardName\":\"HeroCard_Enemy_CuuDaTuong\",\"debuff\":{\"free\":false,\"turnRemaining\":4,\"conditionName\":\"stunned\"}}");
             duel.BothPass();
             Duel.Play("SpellCard_Player_SongLoiKiem");
-            Game.WaitUntil(() => GameObject.Find("SpellCard_Player_SongLoiKiem").transform.parent.parent.name == "Spell_Card_Holder (Player)", "the spell set");
+            Game.WaitUntil(() => Duel.Place("SpellCard_Player_SongLoiKiem") == "Spell_Card_Holder (Player)", "the spell set");
             duel.ToNextRound();
 
             Assert.Equal((0, 0), (Duel.Power(), Duel.Power(false)));

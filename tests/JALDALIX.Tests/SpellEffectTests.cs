@@ -14,8 +14,6 @@ namespace JALDALIX.Tests
 
         public SpellEffectTests(Game game) => this.game = game;
 
-        private static string Place(string card) => Game.OnMain(() => GameObject.Find(card)?.transform.parent.parent.name);
-
         /// <summary>Round 1 (KhuongLangThan with Human 3) sets the quick SPELLS, then the next round's PreCombat.</summary>
         private Duel SetForNextRound(string[] spells, params string[] stacked)
         {
@@ -26,7 +24,7 @@ namespace JALDALIX.Tests
             foreach (var spell in spells)
             {
                 Duel.Play("SpellCard_Player_" + spell);
-                Game.WaitUntil(() => Place("SpellCard_Player_" + spell) == "Spell_Card_Holder (Player)", spell + " set");
+                Game.WaitUntil(() => Duel.Place("SpellCard_Player_" + spell) == "Spell_Card_Holder (Player)", spell + " set");
             }
             duel.ToNextRound();
             return duel;
@@ -120,7 +118,7 @@ namespace JALDALIX.Tests
             duel.BothPass();
             Duel.Play("SpellCard_Player_PhanCong");
             Assert.Equal("Must be in defense state", Duel.Notice);
-            Assert.Equal("Hand (Player)", Place("SpellCard_Player_PhanCong"));
+            Assert.Equal("Hand (Player)", Duel.Place("SpellCard_Player_PhanCong"));
             duel.ToNextRound();
 
             duel.ChooseHeroes("CuuDaTuong", "TruongXuanLoc");
@@ -174,14 +172,14 @@ namespace JALDALIX.Tests
         {
             Duel.Skill("HeroCard_Player_" + hero);
             Game.Do("click Confirm_Button");
-            Game.WaitUntil(() => Place("SpellCard_Player_" + created) == "Hand (Player)", "the created card in hand");
+            Game.WaitUntil(() => Duel.Place("SpellCard_Player_" + created) == "Hand (Player)", "the created card in hand");
             Assert.Contains($"\"name\":\"{created}\"", duel.Opponent.WaitFor(34, 15));
             duel.TurnBack();
             Duel.Play("SpellCard_Player_" + created);
             Game.WaitUntil(() => HealthManager.Instance.playerHealth.isProtected, "the protection");
             Assert.Equal("true", duel.Opponent.WaitFor(33));
             duel.Received(24, created); // spent: to the graveyard
-            Game.WaitUntil(() => Place("SpellCard_Player_" + created) == "Graveyard (Player)", "the created card spent");
+            Game.WaitUntil(() => Duel.Place("SpellCard_Player_" + created) == "Graveyard (Player)", "the created card spent");
         }
     }
 }
