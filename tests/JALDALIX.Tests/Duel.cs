@@ -32,7 +32,7 @@ namespace JALDALIX.Tests
             Opponent.Enter(Game.OnMain(() => NakamaServer.Instance.matchName));
             Game.WaitUntil(() => NakamaServer.Instance.playerList.players.Count == 2, "the opponent in the lobby");
             Opponent.Send(4, "");
-            Game.WaitUntil(() => GameManager.Instance != null && GameManager.Instance.cardDataListFirst.Count > 0, "Play_Scene");
+            Game.WaitUntil(() => GameManager.Instance != null && Opponent.Pending(36), "Play_Scene's shuffled deck");
             Game.OnMain(() =>
             {
                 var deck = GameManager.Instance.cardDataListFirst;

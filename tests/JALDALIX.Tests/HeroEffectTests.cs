@@ -223,6 +223,8 @@ namespace JALDALIX.Tests
             Game.Do("click Confirm_Button");
             Game.WaitUntil(() => GameObject.Find("SpellCard_Enemy_GuongPhanChieu").GetComponent<Card>().isDead
                                  && GameObject.Find("SpellCard_Enemy_TangMocThuong").GetComponent<Card>().isDead, "both spells destroyed");
+            duel.Received(24, "\"name\":\"GuongPhanChieu\"");
+            duel.Received(24, "\"name\":\"TangMocThuong\"");
         }
 
         [Fact]

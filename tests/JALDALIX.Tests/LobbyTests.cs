@@ -99,6 +99,7 @@ namespace JALDALIX.Tests
             Assert.Equal(SelfId, opponent.WaitFor(2)); // the joiner asks with its own id; the opponent answers op 3
             Game.WaitForLog($"Received Player Data - Username: {opponent.Session.Username}, User ID: {opponent.Session.UserId}");
             AssertLobby(SelfName, SelfId, opponent.Session.Username, opponent.Session.UserId);
+            Assert.Equal(room, Menu.Text("Room_Id_Text"));
             Menu.AssertNoErrors();
         }
 

@@ -157,6 +157,9 @@ namespace JALDALIX.Tests
                                  && Go("Turn_State_Icon").transform.localScale == Vector3.one, "turn state");
             Do("button Turn_State_Manager Reset");
             Assert.Equal("Player_Turn_State", On(() => Rect("Turn_State_Slot").parent.name));
+            duel.BothPass(); // an empty chain, then combat: the combat canvas fades in 1.5 s on and out 2.25 s later
+            W(() => Duel.Phase == global::Phase.CombatCalculation && Alpha("Combat_Canvas") == 1, "the combat canvas shown");
+            W(() => Alpha("Combat_Canvas") == 0, "the combat canvas hidden");
             Menu.AssertNoErrors();
         }
 

@@ -87,8 +87,24 @@ namespace JALDALIX.Tests
             Assert.Contains("TrieuLucTinh", duel.Opponent.WaitFor(19));
             duel.BothPass();
             Game.WaitUntil(() => Duel.Hero("TienLinhMoc", false).isDead, "the target's death at resolution");
+            duel.Received(24, "\"name\":\"TienLinhMoc\"");
             Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
             duel.Opponent.WaitFor(20, 15); // the combat over: nothing of this duel runs on into the next
+        }
+
+        [Fact]
+        public void TheOpponentsChainedTrieuLucTinhResolvesHereWithoutATargetAndCombatFollows()
+        {
+            using var stacked = Duel.OpponentStacks("TrieuLucTinh");
+            using var duel = new Duel(game, Mine, Theirs);
+            duel.ToNumberPhase();
+            duel.BothPass();
+            duel.Opponent.Send(19, "{\"cardType\":1,\"name\":\"TrieuLucTinh\",\"isPlayer\":true,\"trait\":[]}");
+            Game.WaitUntil(() => PlaySceneManager.Instance.chainManager.cardEffectsList.Count == 1, "the opponent's chain effect");
+            duel.BothPass();
+            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
+            duel.Opponent.WaitFor(20, 15);
+            Menu.AssertNoErrors();
         }
 
         [Fact]

@@ -35,6 +35,7 @@ public class GameManager : MonoBehaviour
     {
         Instance = this;
         Application.targetFrameRate = 60;
+        await Task.Delay(1000);
         ShuffleDeckThenSendToServer();
         PlayerDeckManager.Instance.SendHeroDataToServer();
         foreach (var so in PlayerDeckManager.Instance.cardScriptableObjectsList)

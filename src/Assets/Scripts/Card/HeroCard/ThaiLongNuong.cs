@@ -62,6 +62,7 @@ public class ThaiLongNuong : HeroCard, ITarget
         foreach (Card spellCards in target)
         {
             await spellCards.Die();
+            await NakamaServer.Instance.ServerRPC_CardDie(spellCards.GetCardData());
         }
         TurnManager.Instance.PassTurnAutomatically();
     }

@@ -39,10 +39,11 @@ public class TrieuLucTinh : SpellCard, ITarget
     {
         Debug.Log(GetCardData().name + " start perform effect animation");
         await Task.Delay((int) (1f * 1000));
-        await target[0].Die();
         Debug.Log(GetCardData().name + " perform effect");
         if (GetCardData().isPlayer)
         {
+            await target[0].Die();
+            await NakamaServer.Instance.ServerRPC_CardDie(target[0].GetCardData());
         }
     }
 }

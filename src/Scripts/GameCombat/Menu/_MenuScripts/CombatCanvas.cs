@@ -48,6 +48,7 @@ public class CombatCanvas : MonoBehaviour
     private void Combat(Phase phase)
     {
         if (phase != Phase.CombatCalculation) return;
+        StartCoroutine(CombatCoroutine());
     }
     
     

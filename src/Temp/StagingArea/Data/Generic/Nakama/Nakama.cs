@@ -134,6 +134,7 @@ public class NakamaServer : MonoBehaviour
     }
     public async void JoinMatch(string roomId)
     {
+        matchName = roomId;
         match = await socket.CreateMatchAsync(roomId);
         await GetDataFromJoinedPlayer();
     }
