@@ -132,10 +132,16 @@ namespace JALDALIX.Tests
         public void ToNextRound()
         {
             BothPass();
-            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat", 15);
-            Opponent.WaitFor(20, 15);
+            ThroughCombat();
             Opponent.Send(20, "");
             Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.PreCombat, "the next round", 15);
+        }
+
+        /// <summary>The Effect phase's chain resolved, combat; its end (the game's op 20) leaves nothing of it running on.</summary>
+        public void ThroughCombat()
+        {
+            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
+            Opponent.WaitFor(20, 15);
         }
 
         /// <summary>Where a card stands: the name of the object holding its root (a hand, a holder, a graveyard).</summary>

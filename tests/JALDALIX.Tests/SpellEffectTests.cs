@@ -30,6 +30,21 @@ namespace JALDALIX.Tests
             return duel;
         }
 
+        /// <summary>The set quick SPELL chained onto the opponent's TienLinhMoc in the next round; both pass: the Effect phase.</summary>
+        private Duel ChainedOnTienLinhMoc(string spell)
+        {
+            var duel = SetForNextRound(new[] { spell }, "Number_Human_3", spell, "Number_Human_5");
+            duel.ChooseHeroes("CuuDaTuong", "TruongXuanLoc");
+            Duel.Play("NumberCard_Player_Human_5");
+            duel.BothPass();
+            Duel.Skill("SpellCard_Player_" + spell);
+            Game.Do("click Chain_Button");
+            Game.Do("click HeroCard_Enemy_TienLinhMoc");
+            Assert.Contains(spell, duel.Opponent.WaitFor(19));
+            duel.BothPass();
+            return duel;
+        }
+
         [Fact]
         public void HoaHuyetTranRefusesANonDemonFighterThenTradesFiveHealthForPowerPerDemon()
         {
@@ -77,19 +92,10 @@ namespace JALDALIX.Tests
         [Fact]
         public void TrieuLucTinhChainedOnATargetKillsItWhenTheChainResolves()
         {
-            using var duel = SetForNextRound(new[] { "TrieuLucTinh" }, "Number_Human_3", "TrieuLucTinh", "Number_Human_5");
-            duel.ChooseHeroes("CuuDaTuong", "TruongXuanLoc");
-            Duel.Play("NumberCard_Player_Human_5");
-            duel.BothPass();
-            Duel.Skill("SpellCard_Player_TrieuLucTinh");
-            Game.Do("click Chain_Button");
-            Game.Do("click HeroCard_Enemy_TienLinhMoc");
-            Assert.Contains("TrieuLucTinh", duel.Opponent.WaitFor(19));
-            duel.BothPass();
+            using var duel = ChainedOnTienLinhMoc("TrieuLucTinh");
             Game.WaitUntil(() => Duel.Hero("TienLinhMoc", false).isDead, "the target's death at resolution");
             duel.Received(24, "\"name\":\"TienLinhMoc\"");
-            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
-            duel.Opponent.WaitFor(20, 15); // the combat over: nothing of this duel runs on into the next
+            duel.ThroughCombat();
         }
 
         [Fact]
@@ -102,26 +108,16 @@ namespace JALDALIX.Tests
             duel.Opponent.Send(19, "{\"cardType\":1,\"name\":\"TrieuLucTinh\",\"isPlayer\":true,\"trait\":[]}");
             Game.WaitUntil(() => PlaySceneManager.Instance.chainManager.cardEffectsList.Count == 1, "the opponent's chain effect");
             duel.BothPass();
-            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
-            duel.Opponent.WaitFor(20, 15);
+            duel.ThroughCombat();
             Menu.AssertNoErrors();
         }
 
         [Fact]
         public void PhaTuTranChainedOnATargetRunsToItsEndWhenTheChainResolves()
         {
-            using var duel = SetForNextRound(new[] { "PhaTuTran" }, "Number_Human_3", "PhaTuTran", "Number_Human_5");
-            duel.ChooseHeroes("CuuDaTuong", "TruongXuanLoc");
-            Duel.Play("NumberCard_Player_Human_5");
-            duel.BothPass();
-            Duel.Skill("SpellCard_Player_PhaTuTran");
-            Game.Do("click Chain_Button");
-            Game.Do("click HeroCard_Enemy_TienLinhMoc");
-            Assert.Contains("PhaTuTran", duel.Opponent.WaitFor(19));
-            duel.BothPass();
+            using var duel = ChainedOnTienLinhMoc("PhaTuTran");
             Game.WaitForLog("PhaTuTran perform effect", 15);
-            Game.WaitUntil(() => TurnManager.Instance.currentPhase == global::Phase.CombatCalculation, "combat after the chain", 15);
-            duel.Opponent.WaitFor(20, 15);
+            duel.ThroughCombat();
             Menu.AssertNoErrors();
         }
 
