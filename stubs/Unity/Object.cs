@@ -103,7 +103,10 @@ namespace UnityEngine
                 transformComponent = rect;
                 return rect;
             }
-            var component = (Component)Activator.CreateInstance(type, true);
+            MonoBehaviour.adding = true;
+            Component component;
+            try { component = (Component)Activator.CreateInstance(type, true); }
+            finally { MonoBehaviour.adding = false; }
             Serializer.FillDefaults(component);
             Attach(component);
             Engine.ComponentAdded(component);
@@ -161,6 +164,12 @@ namespace UnityEngine
     {
         internal bool awoken;
         internal bool started;
+        [ThreadStatic] internal static bool adding;
+
+        public MonoBehaviour()
+        {
+            if (!adding) Debug.LogWarning("You are trying to create a MonoBehaviour using the 'new' keyword. This is not allowed. MonoBehaviours can only be added using AddComponent().");
+        }
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(this);
@@ -282,7 +291,16 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        /// <summary>As Unity: the size is sizeDelta plus the anchors' share of the parent's rect.</summary>
+        public Rect rect
+        {
+            get
+            {
+                var parentSize = parent is RectTransform p ? p.rect.size : Vector2.zero;
+                var size = sizeDelta + new Vector2((anchorMax.x - anchorMin.x) * parentSize.x, (anchorMax.y - anchorMin.y) * parentSize.y);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
     }
 
     public class Camera : Behaviour

@@ -86,7 +86,7 @@ namespace JALDALIX.Tests
             Game.Do("click HeroCard_Player_" + hero);
             Game.Do("click Switch_Turn_Button");
             Opponent.WaitFor(12);
-            Opponent.Send(23, $"{{\"name\":\"{opponentHero}\",\"cardType\":\"Hero\"}}");
+            Opponent.Send(23, $"{{\"name\":\"{opponentHero}\",\"cardType\":2}}");
             Opponent.Send(21, "true");
             Opponent.Send(12, "{\"isMyTurn\":true}");
             Opponent.Send(20, "");

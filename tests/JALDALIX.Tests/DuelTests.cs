@@ -76,7 +76,9 @@ namespace JALDALIX.Tests
             duel.ChooseHeroes("CuuDaTuong", "SongHaiNgu");
             Assert.Equal("CuuDaTuong", Game.OnMain(() => CombatManager.Instance.GetPlayerHeroCard().cardData.name));
             Assert.Equal("SongHaiNgu", Game.OnMain(() => CombatManager.Instance.GetOpponentHeroCard().cardData.name));
-            Assert.Contains("CuuDaTuong", duel.Opponent.WaitFor(23));
+            var selected = duel.Opponent.WaitFor(23);
+            Assert.Contains("CuuDaTuong", selected);
+            Assert.Contains("\"cardType\":2", selected); // enums as the numbers the receiver's JsonUtility reads
         }
 
         [Fact]
@@ -94,6 +96,12 @@ namespace JALDALIX.Tests
             Assert.Contains("\"power\":3", duel.Opponent.WaitFor(5));
             Duel.Play("NumberCard_Player_Human_1"); // a second card only as a basic pair
             Assert.Equal(3, Duel.Power());
+            Assert.False(Game.OnMain(() => // NumberSection: a 1 then a 3 of the hero's trait is no pair of ones
+            {
+                var section = Object.FindObjectOfType<NumberSection>();
+                section.numberCards = new[] { "Human_1", "Human_3" }.Select(n => GameObject.Find("NumberCard_Player_" + n).GetComponent<NumberCard>()).ToList();
+                return section.PairOf1();
+            }));
 
             duel.OpponentPlaysNumber(Trait.Dragon, 4);
             Game.WaitUntil(() => CombatManager.Instance.opponentPower.Power() == 4, "the opponent's card mirrored");

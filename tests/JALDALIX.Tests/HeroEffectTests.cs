@@ -77,6 +77,21 @@ namespace JALDALIX.Tests
         }
 
         [Fact]
+        public void ChauPhongMaSubSkillBurnsNoMoreThanTheOpponentHoldsAndPassesTheTurn()
+        {
+            using var duel = new Duel(game, new[] { "ChauPhongMa", "TamViHo", "DuongThienDieu", "HoaLongKhuyen", "NgoCong" },
+                new[] { "ChauPhongMa", "TamViHo", "DuongThienDieu", "NgoCong", "CuuDaTuong" }, "Number_Demon_1", "Number_Dragon_1");
+            duel.ToNumberPhase();
+            Duel.Play("NumberCard_Player_Demon_1");
+            Duel.Play("NumberCard_Player_Dragon_1");
+            duel.BothPass();
+            Use("ChauPhongMa"); // seven fire heroes, six cards in the opponent's hand
+            duel.TurnBack();
+            Assert.Equal(0, Game.OnMain(() => Duel.HandCount(false)));
+            Menu.AssertNoErrors();
+        }
+
+        [Fact]
         public void DuongThienDieuStoresOnePowerAndUnleashesItInCombat()
         {
             using var duel = SpellPhase(new[] { "DuongThienDieu", "CuuDaTuong", "NgoCong", "TamViHo", "KhuongLangThan" }, "Number_Fairy_3");
@@ -163,6 +178,16 @@ namespace JALDALIX.Tests
         public void SonDaNhanRefusesAnEnemyAndSummonsAnAlly()
         {
             using var duel = SpellPhase(new[] { "SonDaNhan", "TienLinhMoc", "NgoCong", "TamViHo", "KhuongLangThan" }, "Number_Human_3");
+            Assert.False(Game.OnMain(() => // a player owning this hero alone (a joiner may bring one) has none to summon
+            {
+                var heroes = GameManager.Instance.playerCardManager.heroCards;
+                var all = heroes.ToList();
+                heroes.RemoveAll(hero => hero != Duel.Hero("SonDaNhan"));
+                bool pass = Duel.Hero("SonDaNhan").PassCondition();
+                heroes.Clear();
+                heroes.AddRange(all);
+                return pass;
+            }));
             Duel.Skill("HeroCard_Player_SonDaNhan");
             Game.Do("click HeroCard_Enemy_TienLinhMoc");
             Assert.Equal("You can only summon another alive allied hero", Duel.Notice);
@@ -225,6 +250,7 @@ namespace JALDALIX.Tests
                                  && GameObject.Find("SpellCard_Enemy_TangMocThuong").GetComponent<Card>().isDead, "both spells destroyed");
             duel.Received(24, "\"name\":\"GuongPhanChieu\"");
             duel.Received(24, "\"name\":\"TangMocThuong\"");
+            Game.WaitUntil(() => ((ThaiLongNuong)Duel.Hero("ThaiLongNuong")).target.Count == 0, "the spent targets let go, not killed again at the next use");
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Xunit;
 
 namespace JALDALIX.Tests
@@ -20,6 +21,10 @@ namespace JALDALIX.Tests
             Game.WaitForLog("Player draw 5 cards");
             for (int i = 1; i <= 5; i++) Assert.Contains("Card: card_id_" + i, Game.Log);
             Assert.DoesNotContain("Card: card_id_6", Game.Log);
+            Assert.DoesNotContain(Game.Log, line => line.Contains("'new' keyword")); // the duel manager is made with new: no MonoBehaviour
+            var bot = Game.OnMain(() => ((global::JALDALIX.Duel.Client)typeof(global::Server).GetField("_client", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(UnityEngine.GameObject.Find("Local_Server").GetComponent<global::Server>())).DuelManager.GetPlayerData(1));
+            Assert.Equal(10, bot.Hands.Count); // the bot's draw is kept, only not logged
 
             Game.Do("button Local_Server SendMessage");
             Game.WaitForLog("Next turn message received: JALDALIX.Duel.NextTurnMessage");

@@ -31,12 +31,18 @@ namespace JALDALIX.Tests
         {
             Menu.LogIn(game);
             Assert.Equal(0, Menu.Group("Body_Mode").alpha);
+            var rest = Game.OnMain(() => ((RectTransform)GameObject.Find("Body_Main").transform).anchoredPosition);
 
             Game.Do("click Choose_Mode_Button");
             Game.WaitUntil(() => !GameObject.Find("Body_Main").GetComponent<CanvasGroup>().interactable, "main body hidden");
             Assert.False(Menu.Group("Body_Mode").interactable); // the mode body comes only after the main one went
             Game.WaitUntil(() => Menu.Group("Body_Main").alpha == 0 && Menu.Group("Body_Mode").alpha == 1 && Menu.Group("Body_Mode").interactable, "mode body shown");
             Assert.False(Menu.Group("Body_Main").blocksRaycasts);
+
+            // shown again after its hide, the body stands where it stood
+            Game.OnMain(() => { MainMenu.MainMenuManager.Instance.bodyMain.Show(); return 0; });
+            Game.WaitUntil(() => Menu.Group("Body_Main").alpha == 1 && !DG.Tweening.DOTween.IsTweening(GameObject.Find("Body_Main").transform), "main body shown again");
+            Assert.Equal(rest, Game.OnMain(() => ((RectTransform)GameObject.Find("Body_Main").transform).anchoredPosition));
         }
 
         [Fact]

@@ -79,8 +79,10 @@ namespace JALDALIX.Tests
             duel.BothPass();
             Game.Do("click HeroCard_Player_CuuDaTuong");
             Game.Do("click Chain_Button");
-            Assert.Contains("CuuDaTuong", duel.Opponent.WaitFor(19));
-            duel.Opponent.Send(19, "{\"name\":\"TruongXuanLoc\",\"cardType\":\"Hero\",\"isPlayer\":true}");
+            var chained = duel.Opponent.WaitFor(19);
+            Assert.Contains("CuuDaTuong", chained);
+            Assert.Contains("\"cardType\":2", chained);
+            duel.Opponent.Send(19, "{\"name\":\"TruongXuanLoc\",\"cardType\":2,\"isPlayer\":true}");
             Game.WaitUntil(() => ChainManager.Instance.cardEffectsList.Count == 2, "the opponent's chained effect");
             Game.Log.Clear();
             duel.BothPass();
@@ -152,7 +154,9 @@ namespace JALDALIX.Tests
             Game.Do("click SpellCard_Player_SongLoiKiem");
             Game.Do("click Confirm_Button");
             Game.WaitUntil(() => CombatManager.Instance.playerPower.Power() == 10, "the set spell used a round later", 10);
-            Assert.Contains("SongLoiKiem", duel.Opponent.WaitFor(29));
+            var flipped = duel.Opponent.WaitFor(29);
+            Assert.Contains("SongLoiKiem", flipped);
+            Assert.Contains("\"cardType\":1", flipped);
         }
     }
 }

@@ -82,6 +82,11 @@ namespace JALDALIX.Tests
             Assert.Contains("dropped on Card_Deal_Section", Do("drag NumberCard_Player_Human_3 Card_Deal_Section"));
             Assert.Equal((false, false), (Ray("Hand_Reset_Section"), Ray("Card_Deal_Section")));
             W(() => at(false), "shrunk");
+
+            // the card visuals follow their slots however far they go, as in pixel coordinates
+            On(() => Rect("Hand (Player)").anchoredPosition += new Vector2(400, 0));
+            W(() => Go("Hand (Player)").transform.Cast<Transform>().Where(c => c.CompareTag("Slot")).Select(c => c.GetChild(0).GetComponent<Slot>())
+                .All(slot => Math.Abs(slot.cardVisual.transform.position.x - slot.transform.position.x) < 1), "the visuals at their slots");
         }
 
         [Fact]
@@ -105,7 +110,7 @@ namespace JALDALIX.Tests
                 W(() => Duel.Notice == "Opponent act first" || duel.Opponent.Pending(14), "the dice", 8);
             }
             W(() => Near(Cam.localPosition, opponent), "dice");
-            duel.Opponent.Send(23, $"{{\"name\":\"{Theirs[0]}\",\"cardType\":\"Hero\"}}");
+            duel.Opponent.Send(23, $"{{\"name\":\"{Theirs[0]}\",\"cardType\":2}}");
             duel.Opponent.Send(21, "true");
             duel.Opponent.Send(12, "{\"isMyTurn\":true}");
             W(() => TurnManager.Instance.IsMyTurn() && Near(Cam.localPosition, player), "turn back");
@@ -178,6 +183,7 @@ namespace JALDALIX.Tests
             W(() => dead("NumberCard_Player_Human_3"), "Slot.Die");
             On(() => Go("NumberCard_Player_Demon_2").GetComponent<NumberCard>().Die()); // its own Die button is behind the Slot's
             W(() => dead("NumberCard_Player_Demon_2"), "Card.Die");
+            Assert.Equal((true, false), On(() => (Go("Graveyard (Player)").GetComponent<Graveyard>().IsPlayer, Go("Graveyard (Enemy)").GetComponent<Graveyard>().IsPlayer)));
 
             Do("button player_Dice_Visual FlipCard");
             W(() => Go("player_Dice_Visual").GetComponentInChildren<CardSprite>().transform.localEulerAngles.y == 180, "flip");
@@ -225,7 +231,7 @@ namespace JALDALIX.Tests
                 AnchorModifier.SetAnchorsWithoutMoving(rt, Vector2.one / 2, Vector2.one / 2); // as Slot places a card
                 bool kept = rt.position == start;
                 rt.GetComponent<AnchorModifier>().ModifyAnchors(); // stretched across: x 0..1
-                return (kept, rt.position == start, (rt.anchorMin.x, rt.anchorMax.x), rt.sizeDelta == size);
+                return (kept, rt.position == start, (rt.anchorMin.x, rt.anchorMax.x), rt.rect.size == size);
             }));
 
             // Remap as Slot.NormalizedPosition uses it: a hand card's place from 0 to 1

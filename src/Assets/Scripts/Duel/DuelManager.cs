@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace JALDALIX.Duel
 {
-    public class DuelManager: MonoBehaviour
+    public class DuelManager
     {
         Client Client { get; }
         public PlayerDetailData[] DetailDatas { get; private set; }

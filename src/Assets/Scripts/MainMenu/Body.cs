@@ -39,12 +39,12 @@ namespace MainMenu
 
         IEnumerator HideRoutine()
         {
-            _rectTransform.DOAnchorPosY(100, 0.35f).SetRelative().SetEase(Ease.OutExpo);
-            yield return new WaitForSeconds(0.1f);
-            _canvasGroup.DOFade(0, 0.15f).OnComplete(() =>
+            _rectTransform.DOAnchorPosY(100, 0.35f).SetRelative().SetEase(Ease.OutExpo).OnComplete(() =>
             {
-                _rectTransform.anchoredPosition += Vector2.up * -20;
+                _rectTransform.anchoredPosition += Vector2.up * -100;
             });
+            yield return new WaitForSeconds(0.1f);
+            _canvasGroup.DOFade(0, 0.15f);
             _canvasGroup.interactable = false;
             _canvasGroup.blocksRaycasts = false;
         }

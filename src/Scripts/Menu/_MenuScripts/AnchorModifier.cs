@@ -26,8 +26,8 @@ public class AnchorModifier : MonoBehaviour
         newAnchoredPosition.y += (rt.anchorMax.y - rt.anchorMin.y) * parentSize.y / 2;
         rt.anchoredPosition = newAnchoredPosition;
         
-        // Reset the size to the original value
-        rt.sizeDelta = originalSize;
+        // Reset the size to the original value (sizeDelta is relative to the stretched anchors)
+        rt.sizeDelta = originalSize - new Vector2((rt.anchorMax.x - rt.anchorMin.x) * parentSize.x, (rt.anchorMax.y - rt.anchorMin.y) * parentSize.y);
 
         // Ensure the position hasn't changed
         if (Vector2.Distance(originalPosition, rt.position) > 0.01f)

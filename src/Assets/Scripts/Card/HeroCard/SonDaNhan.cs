@@ -14,7 +14,7 @@ public class SonDaNhan : HeroCard, ITarget
         
         if (CardHolderManager.Instance.CanUseMainSkill())
         {
-            if (GameManager.Instance.playerCardManager.heroCards.Count < 1)
+            if (GameManager.Instance.playerCardManager.heroCards.Count < 2)
             {
                 return false;
             }

@@ -64,6 +64,7 @@ public class ThaiLongNuong : HeroCard, ITarget
             await spellCards.Die();
             await NakamaServer.Instance.ServerRPC_CardDie(spellCards.GetCardData());
         }
+        target.Clear();
         TurnManager.Instance.PassTurnAutomatically();
     }
 

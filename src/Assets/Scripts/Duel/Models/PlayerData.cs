@@ -26,12 +26,12 @@ namespace JALDALIX.Duel
 
         public void Draw(List<CardIdentify> cards)
         {
+            DrawPileNumber -= cards.Count;
+            Hands.AddRange(cards);
             if (_id == 1) //don't debug the card of my opponent
             {
                 return;
             }
-            DrawPileNumber -= cards.Count;
-            Hands.AddRange(cards);
 
 
             //check how many cards i have drew

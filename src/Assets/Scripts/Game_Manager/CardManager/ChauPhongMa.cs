@@ -98,7 +98,7 @@ public class ChauPhongMa : HeroCard
         cardBurnCount = (fireAlliedHeroCardCount + fireOpponentHeroCardCount) * fireMult;
         Debug.Log("Number of fire card " + cardBurnCount, gameObject);
         
-        for (int i = 0; i < cardBurnCount; i++)
+        for (int i = 0; i < cardBurnCount && CardHolderManager.Instance.opponentHand.transform.GetChild(0).CompareTag("Slot"); i++)
         {
             Card card = CardHolderManager.Instance.opponentHand.transform.GetChild(0).GetChild(0)
                 .GetComponent<Card>();

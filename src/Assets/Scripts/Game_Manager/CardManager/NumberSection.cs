@@ -47,7 +47,7 @@ public class NumberSection : MonoBehaviour
         List<Trait> traits = CombatManager.Instance.GetPlayerHeroCard().GetCardData().trait;
         if (numberCards.Count != 2) return false;
         
-        if (numberCards[0].GetCardData().power == 1)
+        if (numberCards[0].GetCardData().power == 1 && numberCards[1].GetCardData().power == 1)
         {
             foreach (Trait trait in traits)
             {

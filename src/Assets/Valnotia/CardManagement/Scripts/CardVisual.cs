@@ -229,8 +229,8 @@ public class CardVisual : MonoBehaviour
     {
         Vector3 curveOffset = Vector3.up * (slot.IsDragging() ? 0 : curveYOffset);
         
-        float xPos = Mathf.LerpAngle(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
-        float yPos = Mathf.LerpAngle(transform.position.y, slot.transform.position.y + curveOffset.y, followSpeed * Time.deltaTime);
+        float xPos = Mathf.Lerp(transform.position.x, slot.transform.position.x, followSpeed * Time.deltaTime);
+        float yPos = Mathf.Lerp(transform.position.y, slot.transform.position.y + curveOffset.y, followSpeed * Time.deltaTime);
 
         transform.position = new Vector3(xPos, yPos, transform.position.z);
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Graveyard : MonoBehaviour
 {
-    public static bool IsPlayer;
+    public bool IsPlayer;
 
     public static Transform Transform;
     void Start()

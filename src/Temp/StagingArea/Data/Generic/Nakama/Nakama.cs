@@ -334,7 +334,7 @@ public class NakamaServer : MonoBehaviour
     // Thus, when the client receives opponentSelectedHeroCardData, it receives it with default data, lose the at the turn passing point moment data
     public async Task ServerRPC_PassSelectedHeroCardData(CardData cardData)
     {
-        var state = JsonWriter.ToJson(cardData);
+        var state = JsonUtility.ToJson(cardData);
         await socket.SendMatchStateAsync(match.Id, 23, state);
     }
     private void ClientRPC_GetSelectedHeroCardData(IMatchState matchState)
@@ -441,7 +441,7 @@ public class NakamaServer : MonoBehaviour
     #region Chain
     public async Task ServerRPC_SpawnChainEffect(CardData cardData)
     {
-        var state = JsonWriter.ToJson(cardData);
+        var state = JsonUtility.ToJson(cardData);
         await socket.SendMatchStateAsync(match.Id, AnimateHeroCardQueueUpSkillOpCode, state);
     }
     private void ClientRPC_SpawnChainEffect(IMatchState matchState)
@@ -638,7 +638,7 @@ public class NakamaServer : MonoBehaviour
     #region Flip Card
     public async Task ServerRPC_FlipCard(CardData cardData)
     {
-        var state = JsonWriter.ToJson(cardData);
+        var state = JsonUtility.ToJson(cardData);
         await socket.SendMatchStateAsync(match.Id, FlipCardOpCode, state);
     }
     private void ClientRPC_FlipCard(IMatchState matchState)
