@@ -14,10 +14,12 @@ namespace JALDALIX.Tests
 
         public HeroEffectTests(Game game) => this.game = game;
 
+        private Duel SpellPhase(string[] mine, params string[] numbers) => SpellPhase(mine, Theirs, numbers);
+
         /// <summary>A duel in its SpellCard phase: MINE[0] fights with the NUMBERS played, the game's turn.</summary>
-        private Duel SpellPhase(string[] mine, params string[] numbers)
+        private Duel SpellPhase(string[] mine, string[] theirs, params string[] numbers)
         {
-            var duel = new Duel(game, mine, Theirs, numbers);
+            var duel = new Duel(game, mine, theirs, numbers);
             duel.ToNumberPhase();
             foreach (var number in numbers) Duel.Play("NumberCard_Player_" + number.Substring(7));
             duel.BothPass();
@@ -79,12 +81,8 @@ namespace JALDALIX.Tests
         [Fact]
         public void ChauPhongMaSubSkillBurnsNoMoreThanTheOpponentHoldsAndPassesTheTurn()
         {
-            using var duel = new Duel(game, new[] { "ChauPhongMa", "TamViHo", "DuongThienDieu", "HoaLongKhuyen", "NgoCong" },
+            using var duel = SpellPhase(new[] { "ChauPhongMa", "TamViHo", "DuongThienDieu", "HoaLongKhuyen", "NgoCong" },
                 new[] { "ChauPhongMa", "TamViHo", "DuongThienDieu", "NgoCong", "CuuDaTuong" }, "Number_Demon_1", "Number_Dragon_1");
-            duel.ToNumberPhase();
-            Duel.Play("NumberCard_Player_Demon_1");
-            Duel.Play("NumberCard_Player_Dragon_1");
-            duel.BothPass();
             Use("ChauPhongMa"); // seven fire heroes, six cards in the opponent's hand
             duel.TurnBack();
             Assert.Equal(0, Game.OnMain(() => Duel.HandCount(false)));
