@@ -1,0 +1,13 @@
+using System;
+using Cards;
+using UnityEngine;
+
+[Serializable]
+public class NumberCardData : CardData
+{
+    public int power;
+
+    public NumberCardData()
+    {
+    }
+}
