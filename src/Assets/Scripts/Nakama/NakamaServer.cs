@@ -167,18 +167,18 @@ public class NakamaServer : MonoBehaviour
 
     private void HandlePlayerDataResponse(string jsonData)
     {
-        PlayerData playerDataData = JsonUtility.FromJson<PlayerData>(jsonData);
+        PlayerData receivedPlayerData = JsonUtility.FromJson<PlayerData>(jsonData);
 
-        PlayerData playerDataPlayerList = playerList.players.Find(t => t.playerName == playerDataData.playerName);
+        PlayerData playerDataPlayerList = playerList.players.Find(t => t.playerName == receivedPlayerData.playerName);
         if (!playerList.players.Contains(playerDataPlayerList))
         {
             UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
-                playerList.players.Add(playerDataData);
+                playerList.players.Add(receivedPlayerData);
                 MainMenuManager.Instance.lobbyPanel.Show(playerList);
             });
 
-            Debug.Log($"Received Player Data - Username: {playerDataData.playerName}, User ID: {playerDataData.playerId}");
+            Debug.Log($"Received Player Data - Username: {receivedPlayerData.playerName}, User ID: {receivedPlayerData.playerId}");
         }
     }
 
@@ -277,11 +277,6 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            cardData.cardType = cardData.cardType;
-            cardData.element = cardData.element;
-            cardData.spellType = cardData.spellType;
-
-            cardData.trait = cardData.trait.Select(t => t).ToList();
             GameManager.Instance.playerCardManager.SendEvent_OpponentPlayCard(cardData); // Mirror
         });
     }
@@ -542,11 +537,6 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            cardData.cardType = cardData.cardType;
-            cardData.element = cardData.element;
-            cardData.spellType = cardData.spellType;
-
-            cardData.trait = cardData.trait.Select(t => t).ToList();
             GameManager.Instance.playerCardManager.DestroyCard(cardData);
         });
     }
@@ -701,11 +691,6 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            cardData.cardType = cardData.cardType;
-            cardData.element = cardData.element;
-            cardData.spellType = cardData.spellType;
-
-            cardData.trait = cardData.trait.Select(t => t).ToList();
             GameManager.Instance.playerCardManager.CardTakeDamge(cardData);
         });
     }
@@ -743,11 +728,6 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            cardData.cardType = cardData.cardType;
-            cardData.element = cardData.element;
-            cardData.spellType = cardData.spellType;
-
-            cardData.trait = cardData.trait.Select(t => t).ToList();
             GameManager.Instance.playerCardManager.HuntCard(cardData);
         });
     }
@@ -801,11 +781,6 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            cardData.cardType = cardData.cardType;
-            cardData.element = cardData.element;
-            cardData.spellType = cardData.spellType;
-
-            cardData.trait = cardData.trait.Select(t => t).ToList();
             GameManager.Instance.opponentCardManager.CreateCard(cardData);
         });
     }
@@ -888,8 +863,8 @@ public class NakamaServer : MonoBehaviour
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
             var json = Encoding.UTF8.GetString(matchState.State);
-            CardChangeSubText CardChangeSubText = JsonUtility.FromJson<CardChangeSubText>(json);
-            CardHolderManager.Instance.playerCardManager.CardChangeSubText(CardChangeSubText);
+            CardChangeSubText cardChangeSubText = JsonUtility.FromJson<CardChangeSubText>(json);
+            CardHolderManager.Instance.playerCardManager.CardChangeSubText(cardChangeSubText);
         });
     }
     #endregion
