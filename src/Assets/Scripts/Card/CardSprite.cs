@@ -186,7 +186,7 @@ public class CardSprite : MonoBehaviour
             numberCardTrait.color = new Color32(79, 99, 103, 0);
     }
 
-    public void FlipTest(Card card)
+    public void RevealOpponentCard(Card card)
     {
         switch (card.GetCardData().cardType)
         {
@@ -239,9 +239,9 @@ public class CardSprite : MonoBehaviour
         else
             transform.localScale = Vector3.one * amount;
     }
-    public void OverrideSorting(bool overide)
+    public void OverrideSorting(bool overrideSorting)
     {
-        canvas.overrideSorting = overide;
+        canvas.overrideSorting = overrideSorting;
     }
     public Sprite GetSprite()
     {

@@ -128,7 +128,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
             {
                 return;
             }
-            GameManager.Instance.playerCardManager.OnOpponentPlayCard += NakamaServer_OnPlaceCard;
+            GameManager.Instance.playerCardManager.OnOpponentPlayCard += CardManager_OnOpponentPlayCard;
         }
 
         CardHolderManager.Instance.playerHand.OnDragCard += SlotManager_OnDragCard;
@@ -248,8 +248,8 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
             bool isSpell = card.GetCardData().cardType == Cards.TypeOfCard.Spell;
             newParent = isSpell ? CardHolderManager.Instance.spellCardHolder : CardHolderManager.Instance.numberCardHolder;
 
-            bool x = TurnManager.Instance.IsRightPhaseToPlayThisCard(card.GetCardData().cardType);
-            if (!newParent.IsAvailable() || !x)
+            bool isRightPhase = TurnManager.Instance.IsRightPhaseToPlayThisCard(card.GetCardData().cardType);
+            if (!newParent.IsAvailable() || !isRightPhase)
             {
                 Reset();
                 return;
@@ -337,7 +337,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
 
         yield return new WaitForSeconds(.15f);
 
-        cardVisual.CardSprite().FlipTest(card);
+        cardVisual.CardSprite().RevealOpponentCard(card);
 
         yield return new WaitForSeconds(.85f);
 
@@ -416,7 +416,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
         transform.localPosition = Vector3.zero;
     }
 
-    void NakamaServer_OnPlaceCard(Cards.CardData cardData) //client-side
+    void CardManager_OnOpponentPlayCard(Cards.CardData cardData) //client-side
     {
         if (card.cardData.cardType == Cards.TypeOfCard.Hero) return;
 
@@ -436,7 +436,7 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
 
         GetDroppedToNewParent_Server(newParent);
 
-        GameManager.Instance.playerCardManager.OnOpponentPlayCard -= NakamaServer_OnPlaceCard;
+        GameManager.Instance.playerCardManager.OnOpponentPlayCard -= CardManager_OnOpponentPlayCard;
     }
 
     #endregion
@@ -447,10 +447,10 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     {
         Vector2 graveyardPos = new Vector2(712, -506);
 
-        StartCoroutine(Co());
+        StartCoroutine(Die_Co());
     }
 
-    IEnumerator Co()
+    IEnumerator Die_Co()
     {
         if(isChampion)
         {

@@ -691,7 +691,7 @@ public class NakamaServer : MonoBehaviour
             var json = Encoding.UTF8.GetString(matchState.State);
             var cardData = JsonUtility.FromJson<CardData>(json);
 
-            GameManager.Instance.playerCardManager.CardTakeDamge(cardData);
+            GameManager.Instance.playerCardManager.CardTakeDamage(cardData);
         });
     }
     #endregion

@@ -59,10 +59,10 @@ public class ThaiLongNuong : HeroCard, ITarget
         if(!CanPerform()) return;
         
         await base.PerformEffect();
-        foreach (Card spellCards in target)
+        foreach (Card spellCard in target)
         {
-            await spellCards.Die();
-            await NakamaServer.Instance.ServerRPC_CardDie(spellCards.GetCardData());
+            await spellCard.Die();
+            await NakamaServer.Instance.ServerRPC_CardDie(spellCard.GetCardData());
         }
         target.Clear();
         TurnManager.Instance.PassTurnAutomatically();

@@ -25,7 +25,7 @@ public class CardHolderManager : MonoBehaviour
 
     public CardHolder FindAvailableCardHolder(CardData cardData)
     {
-        CardHolder availableCard = null;
+        CardHolder availableCardHolder = null;
         switch (cardData.cardType)
         {
             case TypeOfCard.Spell:
@@ -33,7 +33,7 @@ public class CardHolderManager : MonoBehaviour
                 {
                     if (cardHolders[i].IsAvailable() && cardHolders[i].cardHolderType == CardHolderType.Spell)
                     {
-                        availableCard = cardHolders[i];
+                        availableCardHolder = cardHolders[i];
                         break;
                     }
                 }
@@ -44,14 +44,14 @@ public class CardHolderManager : MonoBehaviour
                 {
                     if (cardHolders[i].IsAvailable() && cardHolders[i].cardHolderType == CardHolderType.Num)
                     {
-                        availableCard = cardHolders[i];
+                        availableCardHolder = cardHolders[i];
                         break;
                     }
                 }
                 break;
         }
 
-        return availableCard;
+        return availableCardHolder;
     }
 
     public void AddCard(Card card)

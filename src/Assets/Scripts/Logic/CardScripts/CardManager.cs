@@ -292,7 +292,7 @@ public class CardManager : MonoBehaviour
         await corrCard.Die();
     }
 
-    public async void CardTakeDamge(CardData cardData)
+    public async void CardTakeDamage(CardData cardData)
     {
         if (NakamaServer.Instance != null && cardData.userID == NakamaServer.Instance.playerList.players[0].playerName) return;
         

@@ -4,7 +4,7 @@ using UnityEngine;
 public class SpellCardData : Cards.CardData
 {
     public String spellDescription ;
-    public enum MyEnum
+    public enum SpellCardType
     {
         Burst,Setup,Counter,Continuous
     }

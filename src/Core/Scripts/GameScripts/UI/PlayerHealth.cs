@@ -54,7 +54,7 @@ public class PlayerHealth : MonoBehaviour
     {
         if (value == 0) return;
         InitChangedHealth(value);
-        StartCoroutine(IChangeHealth(value));
+        StartCoroutine(ChangeHealthRoutine(value));
         Invoke(nameof(Reset), 1.25f);
     }
 
@@ -92,7 +92,7 @@ public class PlayerHealth : MonoBehaviour
         roundsRemainingForRegen = 3;
     }
 
-    IEnumerator IChangeHealth(int value)
+    IEnumerator ChangeHealthRoutine(int value)
     {
         float lerpBackValue = Convert.ToInt32(health);
 

@@ -47,7 +47,7 @@ public abstract class SpellCard : Card
 
         if (cardData.spellType == SpellType.Burst || cardData.spellType == SpellType.Special)
         {
-            slot.cardVisual.CardSprite().FlipTest(this);
+            slot.cardVisual.CardSprite().RevealOpponentCard(this);
             await PerformEffect();
             await Task.Delay(750);
             await Die();
@@ -116,7 +116,7 @@ public abstract class SpellCard : Card
         }
         else
         {
-            slot.cardVisual.CardSprite().FlipTest(this);
+            slot.cardVisual.CardSprite().RevealOpponentCard(this);
             if (cardData.spellType == SpellType.Quick)
             {
                 if (!FreeFromDebuff())
