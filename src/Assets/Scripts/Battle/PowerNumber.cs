@@ -27,7 +27,7 @@ public class PowerNumber : MonoBehaviour
 
     public void ChangePower(int value)
     {
-        power += + value;
+        power += value;
         powerText.text = $"{power}";
     }
 

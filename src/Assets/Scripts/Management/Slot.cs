@@ -445,8 +445,6 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
     [ButtonField("Die", fontSize: 18), SerializeField] Void dieButton;
     public void Die()
     {
-        Vector2 graveyardPos = new Vector2(712, -506);
-
         StartCoroutine(Die_Co());
     }
 

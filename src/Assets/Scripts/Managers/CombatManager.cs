@@ -66,21 +66,18 @@ public class CombatManager : MonoBehaviour
     {
         Debug.Log("Begin of combat calculation phase");
         
-        Action heroCardsAttackEachOther = HeroCardsAttackEachOther;
-        Action resetHeroCards = ResetHeroCardsAfterAttacking;
-        
         StartCoroutine(PrepareHeroCards());
         return;
         
         IEnumerator PrepareHeroCards()
         {
             yield return new WaitForSeconds(1.5f);
-            heroCardsAttackEachOther?.Invoke();
+            HeroCardsAttackEachOther();
             yield return new WaitForSeconds(1.35f);
             CalculateCombat();
             Camera.main.GetComponent<CameraMovement>().ShakeScreen(0.15f, 0.25f);
             yield return new WaitForSeconds(0.9f);
-            resetHeroCards?.Invoke();
+            ResetHeroCardsAfterAttacking();
             yield return new WaitForSeconds(1f);
             TurnManager.Instance.phaseTransitionController.ResetRequirement();
             NakamaServer.Instance.ServerRPC_ProgressToNextPhase();
@@ -142,9 +139,7 @@ public class CombatManager : MonoBehaviour
     {
         if (IsProtected()) return;
         
-        float playerNumber = playerPower.Power();
-        float opponentNumber = opponentPower.Power();
-        int damage = (int)playerNumber - (int)opponentNumber;
+        int damage = playerPower.Power() - opponentPower.Power();
 
         if (!AllHeroCardsAreAlive()) return;
 

@@ -38,7 +38,7 @@ public class TrieuLucTinh : SpellCard, ITarget
     public override async Task PerformEffect()
     {
         Debug.Log(GetCardData().name + " start perform effect animation");
-        await Task.Delay((int) (1f * 1000));
+        await Task.Delay(1000);
         Debug.Log(GetCardData().name + " perform effect");
         if (GetCardData().isPlayer)
         {

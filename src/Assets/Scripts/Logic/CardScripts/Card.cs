@@ -52,7 +52,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
                 slot.cardVisual.CardSprite().ShowGlow();
                 break;
             case Phase.NumberCard when this is NumberCard:
-                if (!((NumberCard) this).PassCondition()) return;
+                if (!PassCondition()) return;
                 Debug.Log(name + " can show glow", gameObject);
                 slot.cardVisual.CardSprite().ShowGlow();
                 break;
@@ -115,7 +115,7 @@ public abstract class Card : MonoBehaviour, IDebuff, IPointerUpHandler, IPointer
         slot.cardVisual.CardSprite().Flip();
         Debug.Log(GetCardData().name + " died", gameObject);
 
-        if (this is HeroCard card)
+        if (this is HeroCard)
         {
             slot.cardVisual.CardSprite().Hero_OnTakeDamage(0);
             return;

@@ -30,7 +30,7 @@ public class ConfirmButton : MonoBehaviour
 
         if (card is SpellCard)
         {
-            if (((SpellCard)card).cardData.spellType != Cards.SpellType.Burst && ((SpellCard)card).cardData.spellType != Cards.SpellType.Special)
+            if (card.cardData.spellType != Cards.SpellType.Burst && card.cardData.spellType != Cards.SpellType.Special)
             {
                 // move card spell to grave yard
                 await card.Die();

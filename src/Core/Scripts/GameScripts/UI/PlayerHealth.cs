@@ -94,7 +94,7 @@ public class PlayerHealth : MonoBehaviour
 
     IEnumerator ChangeHealthRoutine(int value)
     {
-        float lerpBackValue = Convert.ToInt32(health);
+        float lerpBackValue = health;
 
         var totalHealth = health + value;
         health = health + value;

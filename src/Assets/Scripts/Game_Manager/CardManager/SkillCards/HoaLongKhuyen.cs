@@ -72,8 +72,7 @@ public class HoaLongKhuyen : HeroCard, ITarget
 
     private async void MarkTarget()
     {
-        Card c = target[0];
-        IHuntedHandler canHuntable = c as IHuntedHandler;
+        IHuntedHandler canHuntable = target[0] as IHuntedHandler;
         if (canHuntable == null) return;
 
         int fireMult = 1;

@@ -68,8 +68,7 @@ public class NhatGiacTrung : HeroCard, ITarget
     {
         HeroCard copiedCard = (HeroCard)target[0];
         copiedCard.cardData.isPlayer = true;
-        ITarget copiedHeroCard = copiedCard as ITarget;
-        if (copiedHeroCard != null)
+        if (copiedCard is ITarget)
         {
             SkillPopupCanvas.Instance.canChooseTarget = true;
             SkillPopupCanvas.Instance.ShowForChoosingTarget(copiedCard);
