@@ -18,7 +18,7 @@ public class TamViHo : HeroCard
         
         int fireMult = 1;
         DuongThienDieu duongThienDieu = (DuongThienDieu) GameManager.Instance.playerCardManager.heroCards
-            .Find(t => t.cardData.name == "DuongThienDieu");
+            .Find(t => t.cardData.name == nameof(DuongThienDieu));
         if (duongThienDieu != null && duongThienDieu.isTriggeredSecondTime)
         {
             fireMult = duongThienDieu.fireHeroPowerMultiplier;

@@ -92,7 +92,7 @@ public class ChauPhongMa : HeroCard
                 t.cardData.name == nameof(DuongThienDieu));
         if (duongThienDieu != null && duongThienDieu.isTriggeredSecondTime)
         {
-            fireMult = 2;
+            fireMult = duongThienDieu.fireHeroPowerMultiplier;
         }
         
         cardBurnCount = (fireAlliedHeroCardCount + fireOpponentHeroCardCount) * fireMult;

@@ -153,7 +153,7 @@ public class CardManager : MonoBehaviour
 
     public async void DrawAtFirstRound_Player()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < cardSpawnedAtFirstRound; i++)
         {
             SpawnCard_Player();
             DrawCard_Player();
@@ -163,7 +163,7 @@ public class CardManager : MonoBehaviour
     
     public async void DrawAtFirstRound_Opponent()
     {
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < cardSpawnedAtFirstRound; i++)
         {
             SpawnCard_Opponent();
             DrawCard_Opponent();
