@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop. Awake/Start/Update sent by reflection as Unity sends them,
+// Stand-in for the Unity engine: the player loop. Awake/Start/Update/OnDestroy sent by reflection as Unity sends them,
 // coroutines, Invoke, tweens, end-of-frame destroys and scene loads, and a main-thread SynchronizationContext.
 using System;
 using System.Collections;
@@ -229,17 +229,23 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (var c in go.components) c.destroyed = true;
+                foreach (var c in go.components.ToList()) Destroyed(c);
                 go.transform.parent?.children.Remove(go.transform);
                 go.destroyed = true;
                 lock (sync) objects.Remove(go);
             }
             else if (o is Component c)
             {
-                c.destroyed = true;
+                Destroyed(c);
                 c.gameObject?.components.Remove(c);
             }
             else o.destroyed = true;
+        }
+
+        private static void Destroyed(Component c)
+        {
+            if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
+            c.destroyed = true;
         }
 
         /// <summary>Destroys every root object not kept by DontDestroyOnLoad (or every one).</summary>

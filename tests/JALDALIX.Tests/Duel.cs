@@ -80,12 +80,13 @@ namespace JALDALIX.Tests
             Assert.True(MyTurn);
         }
 
-        /// <summary>PreCombat: the game picks HERO and passes, the opponent picks its hero: NumberCard phase, the game's turn.</summary>
-        public void ChooseHeroes(string hero, string opponentHero)
+        /// <summary>PreCombat: the game picks HERO and passes (then PASSED runs), the opponent picks its hero: NumberCard phase, the game's turn.</summary>
+        public void ChooseHeroes(string hero, string opponentHero, Action passed = null)
         {
             Game.Do("click HeroCard_Player_" + hero);
             Game.Do("click Switch_Turn_Button");
             Opponent.WaitFor(12);
+            passed?.Invoke();
             Opponent.Send(23, $"{{\"name\":\"{opponentHero}\",\"cardType\":2}}");
             Opponent.Send(21, "true");
             Opponent.Send(12, "{\"isMyTurn\":true}");

@@ -73,13 +73,18 @@ namespace JALDALIX.Tests
             Game.WaitUntil(() => Duel.Notice == "This hero is dead", "the refusal");
             Assert.Null(Game.OnMain(() => CombatManager.Instance.GetPlayerHeroCard()));
 
-            duel.ChooseHeroes("CuuDaTuong", "SongHaiNgu");
+            Game.WaitUntil(() => TurnIcon() == (0f, false), "the player's turn icon");
+            duel.ChooseHeroes("CuuDaTuong", "SongHaiNgu", () => Game.WaitUntil(() => TurnIcon() == (180f, true), "the icon turned to the opponent"));
+            Game.WaitUntil(() => TurnIcon() == (0f, false), "the icon turned back to the player");
             Assert.Equal("CuuDaTuong", Game.OnMain(() => CombatManager.Instance.GetPlayerHeroCard().cardData.name));
             Assert.Equal("SongHaiNgu", Game.OnMain(() => CombatManager.Instance.GetOpponentHeroCard().cardData.name));
             var selected = duel.Opponent.WaitFor(23);
             Assert.Contains("CuuDaTuong", selected);
             Assert.Contains("\"cardType\":2", selected); // enums as the numbers the receiver's JsonUtility reads
         }
+
+        private static (float, bool) TurnIcon() =>
+            (GameObject.Find("Turn_Icon").transform.localEulerAngles.y, GameObject.Find("Opponent_Turn_Icon").GetComponent<UnityEngine.UI.Image>().enabled);
 
         [Fact]
         public void NumberCardsRaisePowerOnBothSidesAndTheirRulesRefuseTheRest()

@@ -242,12 +242,13 @@ namespace JALDALIX.Tests
             Game.Do("click HeroCard_Enemy_BichGiangQuyLao");
             Assert.Equal("Target must be opponent spell card", Duel.Notice);
             Game.Do("click SpellCard_Enemy_GuongPhanChieu");
+            Game.Do("click SpellCard_Enemy_GuongPhanChieu"); // the same spell again: still one target
             Game.Do("click SpellCard_Enemy_TangMocThuong");
             Game.Do("click Confirm_Button");
             Game.WaitUntil(() => GameObject.Find("SpellCard_Enemy_GuongPhanChieu").GetComponent<Card>().isDead
                                  && GameObject.Find("SpellCard_Enemy_TangMocThuong").GetComponent<Card>().isDead, "both spells destroyed");
             duel.Received(24, "\"name\":\"GuongPhanChieu\"");
-            duel.Received(24, "\"name\":\"TangMocThuong\"");
+            Assert.Contains("\"name\":\"TangMocThuong\"", duel.Opponent.WaitFor(24)); // next: the other spell, not the first again
             Game.WaitUntil(() => ((ThaiLongNuong)Duel.Hero("ThaiLongNuong")).target.Count == 0, "the spent targets let go, not killed again at the next use");
         }
 

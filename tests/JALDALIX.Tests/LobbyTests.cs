@@ -76,6 +76,21 @@ namespace JALDALIX.Tests
         }
 
         [Fact]
+        public void WhenTheJoinerLeavesTheCreatorsLobbyWaitsAgainItsTimerFromZero()
+        {
+            Menu.ReadyWithFiveHeroes(game);
+            Game.Do("click Create_Match_Button");
+            Game.WaitUntil(() => Menu.Text("Find_Match_Counter_Text")?.EndsWith("\n0:02") == true, "the waiting timer at 0:02");
+            var opponent = new Opponent(game.Server);
+            opponent.Enter(Menu.Text("Room_Id_Text"));
+            AssertLobby(SelfName, SelfId, opponent.Session.Username, opponent.Session.UserId);
+            opponent.Dispose(); // its socket closes: it leaves the match
+            Game.WaitUntil(() => Menu.Group("Waiting_For_Opponent").alpha == 1 && Menu.Text("Find_Match_Counter_Text").EndsWith("\n0:00"), "the waiting panel, its timer from 0:00");
+            Assert.Equal(new[] { SelfName }, Game.OnMain(() => NakamaServer.Instance.playerList.players.Select(p => p.playerName).ToArray()));
+            Menu.AssertNoErrors();
+        }
+
+        [Fact]
         public void TheCreatorSeesTheJoinerAndAnswersItsPlayerDataRequestWithItsOwn()
         {
             using var opponent = CreateAndLetTheOpponentJoin();

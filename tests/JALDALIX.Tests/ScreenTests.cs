@@ -83,10 +83,23 @@ namespace JALDALIX.Tests
             Assert.Equal((false, false), (Ray("Hand_Reset_Section"), Ray("Card_Deal_Section")));
             W(() => at(false), "shrunk");
 
+            // while a card is dragged the rest of the hand takes no raycasts; let go on nothing, its end is sent once
+            var slots = On(() => Go("Hand (Player)").transform.Cast<Transform>().Where(c => c.CompareTag("Slot")).Select(c => c.GetChild(0).GetComponent<Slot>()).ToArray());
+            Func<bool> otherRay = () => On(() => slots[1].GetComponent<Image>().raycastTarget);
+            int ends = 0;
+            On(() => { slots[0].OnEndDragEvent.AddListener(_ => ends++); slots[0].OnBeginDrag(new UnityEngine.EventSystems.PointerEventData()); });
+            Assert.False(otherRay());
+            On(() => slots[0].OnEndDrag(new UnityEngine.EventSystems.PointerEventData()));
+            Assert.Equal((1, true), (ends, otherRay()));
+
             // the card visuals follow their slots however far they go, as in pixel coordinates
             On(() => Rect("Hand (Player)").anchoredPosition += new Vector2(400, 0));
             W(() => Go("Hand (Player)").transform.Cast<Transform>().Where(c => c.CompareTag("Slot")).Select(c => c.GetChild(0).GetComponent<Slot>())
                 .All(slot => Math.Abs(slot.cardVisual.transform.position.x - slot.transform.position.x) < 1), "the visuals at their slots");
+            // a visual held one unit off its slot leans, smoothed, to rotationAmount (20) degrees
+            var visual = On(() => slots[0].cardVisual);
+            On(() => { visual.ChangeFollowSpeed(0); visual.transform.position = slots[0].transform.position + Vector3.right; });
+            W(() => Math.Abs(visual.transform.eulerAngles.z - 20) < 0.5f, "the lean of 20 degrees");
         }
 
         [Fact]
@@ -175,7 +188,7 @@ namespace JALDALIX.Tests
             foreach (var file in new[] { "FirstPlayerHero.json", "SecondPlayerHero.json" }) File.Delete(Json(file));
             Do("button GameManager WriteToJson");
             Assert.Contains($"\"name\": \"{Mine[1]}\"", File.ReadAllText(Json("FirstPlayerHero.json")));
-            Assert.True(File.Exists(Json("SecondPlayerHero.json")));
+            Assert.Contains($"\"name\": \"{Theirs[1]}\"", File.ReadAllText(Json("SecondPlayerHero.json")));
 
             duel.FirstDraw();
             Func<string, bool> dead = card => Go(card).transform.parent.parent.name == "Graveyard (Player)";

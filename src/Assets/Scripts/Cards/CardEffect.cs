@@ -6,7 +6,7 @@ namespace Cards
     {
         public virtual CardEffect  GetCard()
         {
-            return new CardEffect();
+            return this;
         }
 
         public virtual void GetStunned()

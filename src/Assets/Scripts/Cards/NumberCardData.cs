@@ -5,8 +5,6 @@ using UnityEngine;
 [Serializable]
 public class NumberCardData : CardData
 {
-    public int power;
-
     public NumberCardData()
     {
     }

@@ -41,6 +41,7 @@ namespace Lobby
             _canvasGroup.blocksRaycasts = true;
             _canvasGroup.interactable = true;
             usernameText.text = playerData.playerName;
+            currentTime = 0;
             _isShowed = true;
 
         }
@@ -51,6 +52,7 @@ namespace Lobby
             _canvasGroup.DOFade(0, 0.25f).SetEase(Ease.OutExpo);
             _canvasGroup.blocksRaycasts = false;
             _canvasGroup.interactable = false;
+            _isShowed = false;
             transform.DOScale(Vector3.one * 1.25f, 0.25f).SetEase(Ease.OutExpo);
         }
     }

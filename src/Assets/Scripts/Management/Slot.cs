@@ -122,12 +122,8 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
 
     void InitEvents()
     {
-        if (NakamaServer.Instance != null)
+        if (NakamaServer.Instance != null && !card.cardData.isPlayer)
         {
-            if (card.cardData.isPlayer)
-            {
-                return;
-            }
             GameManager.Instance.playerCardManager.OnOpponentPlayCard += CardManager_OnOpponentPlayCard;
         }
 
@@ -514,7 +510,6 @@ public class Slot : MonoBehaviour, IDragHandler, IEndDragHandler, IBeginDragHand
         Debug.Log("reset");
 
         rectTransform.DOAnchorPos(Vector2.zero, .15f).SetEase(Ease.OutBack);
-        OnEndDragEvent.Invoke(this);
 
         if(transform.parent.parent.name.Contains("Hand"))
         {

@@ -36,7 +36,7 @@ public class CombatManager : MonoBehaviour
     private void Awake()
     {
         Instance = this;
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
     }
 
     private void Start()

@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviour
         File.WriteAllText(Application.streamingAssetsPath + "/FirstPlayerHero.json",
             JsonUtility.ToJson(heroCardDataFirst[1],true));
         File.WriteAllText(Application.streamingAssetsPath + "/SecondPlayerHero.json",
-            JsonUtility.ToJson(heroCardDataSecond,true));
+            JsonUtility.ToJson(heroCardDataSecond[1],true));
 
     }
 }

@@ -9,7 +9,7 @@ public class HealthManager : MonoBehaviour
 
     private void Awake()
     {
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
         DontDestroyOnLoad(this);
         Instance = this;
     }

@@ -27,7 +27,7 @@ public class TurnManager : MonoBehaviour
 
     private void Awake()
     {
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
         DontDestroyOnLoad(transform.gameObject);
         Instance = this;
         phaseTransitionController = GetComponent<PhaseTransitionController>();

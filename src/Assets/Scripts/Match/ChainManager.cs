@@ -20,7 +20,7 @@ public class ChainManager : MonoBehaviour
 
     void Awake()
     {
-        transform.SetParent(transform.root);
+        transform.SetParent(null);
         DontDestroyOnLoad(this);
         Instance = this;
     }

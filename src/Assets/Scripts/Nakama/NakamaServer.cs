@@ -197,14 +197,15 @@ public class NakamaServer : MonoBehaviour
                 playerList.players.Add(player);
                 MainMenuManager.Instance.lobbyPanel.Show(this.playerList);
             }
-        });
 
-        foreach (var left in matchPresence.Leaves)
-        {
-            Debug.Log($"Player {left.Username} left the match");
-            PlayerData playerDataPlayerList = playerList.players.Find(t => t.playerName == left.Username);
-            playerList.players.Remove(playerDataPlayerList);
-        }
+            foreach (var left in matchPresence.Leaves)
+            {
+                Debug.Log($"Player {left.Username} left the match");
+                PlayerData playerDataPlayerList = playerList.players.Find(t => t.playerName == left.Username);
+                playerList.players.Remove(playerDataPlayerList);
+                if (MainMenuManager.Instance) MainMenuManager.Instance.lobbyPanel.Show(this.playerList); // only while the lobby is loaded
+            }
+        });
     }
     #endregion
 

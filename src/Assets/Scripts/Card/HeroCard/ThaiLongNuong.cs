@@ -33,6 +33,7 @@ public class ThaiLongNuong : HeroCard, ITarget
             return;
         }
 
+        if (target.Contains(card)) return;
         target.Add(card);
         Debug.Log(cardData.name + " chose " + card.cardData.name);
 

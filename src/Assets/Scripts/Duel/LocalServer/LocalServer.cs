@@ -80,7 +80,7 @@ namespace JALDALIX.Duel.LocalServer {
                 botDrawPile,
             };
             PlayerData userPlayerData = new PlayerData(0, 30, userDrawPile.Count, HeroCard.Ids2Cards(userDeck.Heros));
-            PlayerData botPlayerData = new PlayerData(1, 30, userDrawPile.Count, HeroCard.Ids2Cards(botDeck.Heros));
+            PlayerData botPlayerData = new PlayerData(1, 30, botDrawPile.Count, HeroCard.Ids2Cards(botDeck.Heros));
             List<PlayerData> playerDatas = new List<PlayerData>() {
                 userPlayerData,
                 botPlayerData

@@ -12,6 +12,11 @@ public class ChauPhongMa : HeroCard
         TurnManager.Instance.OnPhaseChanged += ReduceAttackPowerTo1;
     }
 
+    private void OnDestroy()
+    {
+        TurnManager.Instance.OnPhaseChanged -= ReduceAttackPowerTo1;
+    }
+
     private async void ReduceAttackPowerTo1(Phase phase)
     {
         if (roundsRemaining == 0) return;

@@ -13,6 +13,11 @@ public class NumberSection : MonoBehaviour
         TurnManager.Instance.OnPhaseChanged += KillPlayedNumberCardsWhenStartingNewRound;
     }
 
+    private void OnDestroy()
+    {
+        TurnManager.Instance.OnPhaseChanged -= KillPlayedNumberCardsWhenStartingNewRound;
+    }
+
     private async void KillPlayedNumberCardsWhenStartingNewRound(Phase phase)
     {
         if (phase != Phase.Draw) return;

@@ -71,7 +71,7 @@ public class CardHolder : MonoBehaviour, IDropHandler, IPointerUpHandler, IPoint
     public bool HeroCardCanUseSubSkill()
     {
         if (transform.childCount != 2) return false;
-        if (cards[0] && !(cards[1] is NumberCard)) return false;
+        if (!(cards[0] is NumberCard) || !(cards[1] is NumberCard)) return false;
 
         var traitList = CombatManager.Instance.GetPlayerHeroCard().GetCardData().trait;
         var check1 = traitList.Contains(cards[0].GetCardData().trait[0]);

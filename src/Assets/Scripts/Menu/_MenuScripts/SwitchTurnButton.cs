@@ -140,7 +140,7 @@ public class SwitchTurnButton : MonoBehaviour
     private IEnumerator ChangeTurnIconCoroutine()
     {
         // Define the target rotation for the opponent's turn
-        Vector3 rotation = Vector3.zero;
+        Vector3 rotation = Vector3.up * 180;
 
         // Execute a slight pop animation
         turnIcon.DOScale(1.1f, 0.125f);
@@ -164,7 +164,7 @@ public class SwitchTurnButton : MonoBehaviour
     private IEnumerator ChangeTurnIconCoroutine_Server()
     {
         // Define the reset rotation
-        Vector3 rotation = Vector3.up * 180;
+        Vector3 rotation = Vector3.zero;
 
         // Rotate icon back to original position
         turnIcon.DOLocalRotate(rotation, 0.25f);

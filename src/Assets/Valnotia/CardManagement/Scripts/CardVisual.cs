@@ -240,7 +240,7 @@ public class CardVisual : MonoBehaviour
         Vector3 movement = transform.position - slot.transform.position;
         movementDelta = Vector3.Lerp(movementDelta, movement, 25 * Time.deltaTime);
         Vector3 movementRotation = movementDelta * rotationAmount;
-        rotationDelta = Vector3.Lerp(movementDelta, movementRotation, rotationSpeed * Time.deltaTime);
+        rotationDelta = Vector3.Lerp(rotationDelta, movementRotation, rotationSpeed * Time.deltaTime);
         transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, Mathf.Clamp(rotationDelta.x, -60, 60));
     }
 
