@@ -32,7 +32,10 @@ namespace JALDALIX.Tests
             Opponent.Enter(Game.OnMain(() => NakamaServer.Instance.matchName));
             Game.WaitUntil(() => NakamaServer.Instance.playerList.players.Count == 2, "the opponent in the lobby");
             Opponent.Send(4, "");
-            Game.WaitUntil(() => GameManager.Instance != null && Opponent.Pending(36), "Play_Scene's shuffled deck");
+            Game.WaitUntil(() => GameManager.Instance != null, "Play_Scene");
+            // the heroes at once: the game lays both sides' out 2 s after Play_Scene starts
+            Opponent.Send(37, "{\"heroCardDataList\":[" + string.Join(",", opponentHeroes.Select(c => $"\"{c}\"")) + "]}");
+            Game.WaitUntil(() => Opponent.Pending(36), "Play_Scene's shuffled deck");
             Game.OnMain(() =>
             {
                 var deck = GameManager.Instance.cardDataListFirst;
@@ -42,7 +45,6 @@ namespace JALDALIX.Tests
                 return 0;
             });
             Opponent.Send(36, "{\"list\":[" + string.Join(",", OpponentDeck.Select(c => $"\"{c}\"")) + "]}");
-            Opponent.Send(37, "{\"heroCardDataList\":[" + string.Join(",", opponentHeroes.Select(c => $"\"{c}\"")) + "]}");
             Game.WaitUntil(() => Hero(heroes[4]) != null && Hero(opponentHeroes[4], false) != null, "the heroes laid out");
         }
 

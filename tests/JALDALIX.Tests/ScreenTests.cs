@@ -94,8 +94,7 @@ namespace JALDALIX.Tests
 
             // the card visuals follow their slots however far they go, as in pixel coordinates
             On(() => Rect("Hand (Player)").anchoredPosition += new Vector2(400, 0));
-            W(() => Go("Hand (Player)").transform.Cast<Transform>().Where(c => c.CompareTag("Slot")).Select(c => c.GetChild(0).GetComponent<Slot>())
-                .All(slot => Math.Abs(slot.cardVisual.transform.position.x - slot.transform.position.x) < 1), "the visuals at their slots");
+            W(() => slots.All(slot => Math.Abs(slot.cardVisual.transform.position.x - slot.transform.position.x) < 1), "the visuals at their slots");
             // a visual held one unit off its slot leans, smoothed, to rotationAmount (20) degrees
             var visual = On(() => slots[0].cardVisual);
             On(() => { visual.ChangeFollowSpeed(0); visual.transform.position = slots[0].transform.position + Vector3.right; });
